@@ -41,7 +41,7 @@ namespace AdMentorNET
 			IDbCommand cmd = iConn.CreateCommand();
 			cmd.CommandText = "select count(*) from a_bannerstats where datum=? and bannerid="+nBannerID.ToString();
 			cmd.Parameters.Add( MentorDBCreateClass.CreateVarcharParameter(iConn, "@dat", 10, DateTime.Now.ToString("yyyy-MM-dd") ) );
-			int nNr = (int) cmd.ExecuteScalar();
+			int nNr = Convert.ToInt32(cmd.ExecuteScalar());
 
 			cmd = iConn.CreateCommand();
 

@@ -1,0 +1,1 @@
+<%@ Page language="c#" Codebehind="admentorserve.aspx.cs" AutoEventWireup="false" Inherits="AdMentorNET.admentorserve" %>
