@@ -43,15 +43,16 @@ namespace AdMentorNET.Tests
 			return oResp.Headers.Location.ToString();
 		}
 
-		/// <summary>Posts the page back with its hidden fields, the given fields and the named button.</summary>
+		/// <summary>Posts the page back with its hidden fields, the given fields and the named button, if any.</summary>
 		public string Post(string strUrl, string strPage, string strButton, params string[] astrFields)
 		{
 			var oFields = new List<KeyValuePair<string, string>>();
 			foreach (Match m in Regex.Matches(strPage, "<input type=\"hidden\" name=\"([^\"]+)\" id=\"[^\"]*\" value=\"([^\"]*)\""))
-				oFields.Add(new KeyValuePair<string, string>(m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value)));
+				if (Array.IndexOf(astrFields, m.Groups[1].Value) < 0)
+					oFields.Add(new KeyValuePair<string, string>(m.Groups[1].Value, WebUtility.HtmlDecode(m.Groups[2].Value)));
 			for (int i = 0; i + 1 < astrFields.Length; i += 2)
 				oFields.Add(new KeyValuePair<string, string>(astrFields[i], astrFields[i + 1]));
-			oFields.Add(new KeyValuePair<string, string>(strButton, "x"));
+			if (strButton != null) oFields.Add(new KeyValuePair<string, string>(strButton, "x"));
 			HttpResponseMessage oResp = m_oClient.PostAsync(Base + strUrl, new FormUrlEncodedContent(oFields)).Result;
 			string strBody = oResp.Content.ReadAsStringAsync().Result;
 			if (oResp.StatusCode == HttpStatusCode.Found) return Get(oResp.Headers.Location.ToString());

@@ -125,9 +125,7 @@ namespace AdMentorNET
 		/// </summary>
 		public DataTable GetZones()
 		{
-			// The table is cached for the lifetime of this control instance. BindGrid also writes
-			// banner rows into this same field, after which this call returns banners instead of
-			// zones.
+			// The table is cached for the lifetime of this control instance.
 			if(m_dtZones!=null)
 			{
 				return m_dtZones;
@@ -218,7 +216,7 @@ namespace AdMentorNET
 				}
 				strDat = dt.ToString("yyyy-MM-dd");
 			}
-			// strDat must start with "yyyy-MM-dd". A year outside the fixed list falls back to
+			// strDat must start with "yyyy-MM-dd". A year outside the list falls back to
 			// index 0, so it shows as the first year. An empty date means today, or one year ahead
 			// for "end".
 			string sYear = strDat.Substring(0,4);
@@ -316,7 +314,7 @@ namespace AdMentorNET
 		}
 
 		/// <summary>
-		/// This function returns a list with hardcoded years in string format.
+		/// This function returns a list with years in string format.
 		/// </summary>
 		public System.Collections.ICollection Cal_GetYears()
 		{
@@ -324,19 +322,13 @@ namespace AdMentorNET
 			{
 				return m_oStringListYears;
 			}
-			// Years outside this fixed ten-year range cannot be chosen, and Cal_GetYear maps them
-			// to index 0.
+			// Ten years up to next year, the end year of a new banner. Years outside them cannot be
+			// chosen, and Cal_GetYear maps them to index 0.
 			m_oStringListYears=new string[10];
-			m_oStringListYears.SetValue("1999",0);
-			m_oStringListYears.SetValue("2000",1);
-			m_oStringListYears.SetValue("2001",2);
-			m_oStringListYears.SetValue("2002",3);
-			m_oStringListYears.SetValue("2003",4);
-			m_oStringListYears.SetValue("2004",5);
-			m_oStringListYears.SetValue("2005",6);
-			m_oStringListYears.SetValue("2006",7);
-			m_oStringListYears.SetValue("2007",8);
-			m_oStringListYears.SetValue("2008",9);
+			for(int i=0;i<10;i++)
+			{
+				m_oStringListYears.SetValue((DateTime.Now.Year-8+i).ToString(),i);
+			}
 			return m_oStringListYears;
 		}
 		
@@ -620,6 +612,7 @@ namespace AdMentorNET
 			// filters built above and loads only the banner whose key sits at EditItemIndex. With
 			// no row in edit ("Add"), the key -1 is used so the loaded table comes back with the
 			// columns but no existing banner.
+			DataTable dtBanners;
 			if(ViewState["Operation"].ToString()!="List")
 			{
 				sFilter = "bannerid=";
@@ -631,11 +624,11 @@ namespace AdMentorNET
 				{
 					sFilter = sFilter + Convert.ToInt32(oDataGrid.DataKeys[oDataGrid.EditItemIndex]).ToString();
 				}
-				m_dtZones=AdMentorDatabase.GetBannerForEditing(oConnection,sFilter);
+				dtBanners=AdMentorDatabase.GetBannerForEditing(oConnection,sFilter);
 			}
 			else
 			{
-				m_dtZones=AdMentorDatabase.GetBanners(oConnection,sSortField,sSortDirection,sFilter,fActive,fNonActive);
+				dtBanners=AdMentorDatabase.GetBanners(oConnection,sSortField,sSortDirection,sFilter,fActive,fNonActive);
 			}
 
 			// close connection
@@ -645,14 +638,14 @@ namespace AdMentorNET
 			// If we are to add a new record, create a new row for it
 			if(ViewState["Operation"].ToString()=="Add")
 			{
-				DataRow drNew = m_dtZones.NewRow();
+				DataRow drNew = dtBanners.NewRow();
 				drNew["bannerid"]=-1;
 				drNew["bbannerid"]=-1;
 				drNew["maxclicks"]=0;
 				drNew["maximpressions"]=0;
 				drNew["weight"]=1;
 				// add the new row to the datatable
-				m_dtZones.Rows.InsertAt(drNew,0);
+				dtBanners.Rows.InsertAt(drNew,0);
 			}
 
 			if(ViewState["Operation"].ToString()=="Edit")
@@ -660,7 +653,7 @@ namespace AdMentorNET
 				// Edit mode loads exactly one banner, so row 0 is that banner. Its ishtml flag is
 				// copied into ViewState so ItemCreated picks the HTML or regular panel and
 				// btnUpdate_Click saves the right fields.
-				DataRow drEditing = m_dtZones.Rows[0];
+				DataRow drEditing = dtBanners.Rows[0];
 				if(AdMentorDatabase.DBFieldToBool(drEditing["ishtml"])==true)
 				{
 					ViewState["ishtml"]="yes";
@@ -674,7 +667,7 @@ namespace AdMentorNET
 			
 			// Bind the datagrid
 			FixColumns();
-			oDataGrid.DataSource=m_dtZones;
+			oDataGrid.DataSource=dtBanners;
 			oDataGrid.DataBind();
 		}
 

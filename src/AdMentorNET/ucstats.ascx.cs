@@ -106,13 +106,13 @@ namespace AdMentorNET
 		}
 
 		/// <summary>
-		/// The first year offered by GetYears. GetYear's index is counted from here.
+		/// The first year offered by GetYears, nine years back, so the list ends with this year.
+		/// GetYear's index is counted from here.
 		/// </summary>
-		private int m_lStartYear = 2002;
+		private int m_lStartYear = DateTime.Now.Year - 9;
 
 		/// <summary>
-		/// Index into GetYears: "2004-03-09" gives 2004 - 2002 = 2. Years before 2002 give a
-		/// negative index.
+		/// Index into GetYears: the year less m_lStartYear. Earlier years give a negative index.
 		/// </summary>
 		public int GetYear(string strStartOrEnd)
 		{
@@ -147,7 +147,7 @@ namespace AdMentorNET
 		}
 
 		/// <summary>
-		/// Ten years starting at m_lStartYear, so "2002" to "2011". Built once and reused.
+		/// Ten years starting at m_lStartYear, up to this year. Built once and reused.
 		/// </summary>
 		public System.Collections.ICollection GetYears()
 		{
