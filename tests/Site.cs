@@ -53,7 +53,8 @@ namespace AdMentorNET.Tests
 			for (int i = 0; i + 1 < astrFields.Length; i += 2)
 				oFields.Add(new KeyValuePair<string, string>(astrFields[i], astrFields[i + 1]));
 			if (strButton != null) oFields.Add(new KeyValuePair<string, string>(strButton, "x"));
-			HttpResponseMessage oResp = m_oClient.PostAsync(Base + strUrl, new FormUrlEncodedContent(oFields)).Result;
+			string strForm = string.Join("&", oFields.Select(f => WebUtility.UrlEncode(f.Key) + "=" + WebUtility.UrlEncode(f.Value)));
+			HttpResponseMessage oResp = m_oClient.PostAsync(Base + strUrl, new StringContent(strForm, System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result;
 			string strBody = oResp.Content.ReadAsStringAsync().Result;
 			if (oResp.StatusCode == HttpStatusCode.Found) return Get(oResp.Headers.Location.ToString());
 			if (oResp.StatusCode != HttpStatusCode.OK) throw new Exception(oResp.StatusCode + ": " + strBody);
