@@ -65,10 +65,10 @@ nginx -c "$RUN/nginx.conf" >"$RUN/nginx/stdout.log" 2>&1 &
 
 for i in $(seq 180); do
 	if [ "$(curl -s -o /dev/null -w '%{http_code}' http://127.0.0.1:$PORT/default.aspx)" = "200" ]; then
-		echo "AdMentor is up on http://127.0.0.1:$PORT/"
+		echo "The ad server is up on http://127.0.0.1:$PORT/"
 		exit 0
 	fi
 	sleep 1
 done
-echo "AdMentor did not answer on port $PORT" >&2
+echo "The ad server did not answer on port $PORT" >&2
 exit 1

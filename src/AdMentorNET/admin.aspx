@@ -1,6 +1,6 @@
 <%@ Page language="c#" Codebehind="admin.aspx.cs" AutoEventWireup="false" Inherits="AdMentorNET.admin" %>
 <html>
-<head><title>AdMentor admin</title></head>
+<head><title>Ad server admin</title></head>
 <body>
 	<form id="Form1" method="post" runat="server">
 		<table width="100%">
@@ -12,7 +12,7 @@
 				</td>
 			</tr>
 		</table>
-		<asp:Label id="Label1" runat="server">AdMentor</asp:Label>
+		<asp:Label id="Label1" runat="server">Ad server</asp:Label>
 		<asp:HyperLink id="HyperLink1" runat="server" NavigateUrl="default.aspx">Home</asp:HyperLink>
 	</form>
 </body>
