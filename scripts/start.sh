@@ -38,6 +38,8 @@ echo $! > "$RUN/fastcgi.pid"
 
 cat > "$RUN/nginx.conf" <<CONF
 daemon off;
+# Workers run as the user who runs this script, so the temp paths under .run/ are theirs wherever the checkout is.
+user $(id -un) $(id -gn);
 pid $RUN/nginx.pid;
 error_log $RUN/nginx/error.log;
 events {}
