@@ -1,11 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Data.Odbc;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
+using Cynelio.Database;
 
 namespace AdMentorNET.Tests
 {
@@ -85,6 +87,14 @@ namespace AdMentorNET.Tests
 			var cmd = new OdbcCommand(strSQL, oConn);
 			foreach (object o in aArgs) cmd.Parameters.AddWithValue("?", o);
 			return cmd;
+		}
+
+		/// <summary>An open connection made as AdMentorDatabase.GetConnection makes it for MYSQL.</summary>
+		public static IDbConnection Open()
+		{
+			IDbConnection oConn = MentorDBCreateClass.CreateConnection(s_strConn, "ODBC");
+			oConn.Open();
+			return oConn;
 		}
 
 		public static object Scalar(string strSQL, params object[] aArgs)

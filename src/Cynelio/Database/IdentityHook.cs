@@ -46,6 +46,8 @@ namespace Cynelio.Database
 				}
 				catch(System.Exception e1)
 				{
+					cmd.Dispose();
+					throw;
 				}
 				cmd.Dispose();
         		args.Row[this.m_strAutoNumberFieldName] = newID;
@@ -66,6 +68,8 @@ namespace Cynelio.Database
 				}
 				catch(System.Exception e1)
 				{
+					cmd.Dispose();
+					throw;
 				}
 				cmd.Dispose();
 				args.Row[this.m_strAutoNumberFieldName] = newID;

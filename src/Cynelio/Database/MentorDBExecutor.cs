@@ -45,6 +45,7 @@ namespace Cynelio.Database
             IDbDataAdapter idbda = (IDbDataAdapter)da;
             idbda.SelectCommand = cmd1;
             da.Fill(dsData, "temp");
+            cmd1.Dispose();
             return dsData.Tables["temp"];
         }
 		/// <summary>
@@ -58,15 +59,19 @@ namespace Cynelio.Database
 			sqlCmd1.CommandTimeout=3600; // one hour
 			sqlCmd1.CommandText = strSQL;
 			sqlCmd1.ExecuteNonQuery();
+			sqlCmd1.Dispose();
 		}
 		/// <summary>
-		/// Retrieves a scalar value from the SQL statement
+		/// Retrieves a scalar value from the SQL statement. A database null, such as an aggregate
+		/// over no rows, gives 0.
 		/// </summary>
         public static long GetScalar(IDbConnection Conn, string strSQL)
         {
             IDbCommand cmd1 = Conn.CreateCommand();
             cmd1.CommandText = strSQL;
-            long val = Convert.ToInt64(cmd1.ExecuteScalar());
+            object oVal = cmd1.ExecuteScalar();
+            cmd1.Dispose();
+            long val = Convert.IsDBNull(oVal) ? 0 : Convert.ToInt64(oVal);
             return val;
         }
 	}

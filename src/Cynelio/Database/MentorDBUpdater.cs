@@ -90,6 +90,7 @@ namespace Cynelio.Database
 			if (m_fNew == true)
 			{
 				m_oDs.Tables["hej"].Rows.Add(m_oDR);
+				m_fNew = false;
 			}
 			m_oDA.Update(m_oDs, "hej");
 			m_lNewID = hook.m_nNewID;
@@ -125,6 +126,7 @@ namespace Cynelio.Database
 			if (m_fNew == true)
 			{
 				m_oDs.Tables["hej"].Rows.Add(m_oDR);
+				m_fNew = false;
 			}
 			m_oDA.Update(m_oDs, "hej");
 			return true;
