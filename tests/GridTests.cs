@@ -59,7 +59,9 @@ namespace AdMentorNET.Tests
 			strPage = Edit(oSite, Url, strName + " full", "txtEditFullName", strName + " full", "txtEditName", strName, "txtEditPwd", "pw2",
 				"txtEditEmailAddress", "b@example.org");
 			Assert.Contains("<td>" + strName + "</td><td>***</td><td>b@example.org</td><td>No</td>", strPage);
-			Assert.Equal("pw2", Db.Scalar("select pwd from a_users where name=?", strName));
+			Assert.NotEqual("pw2", Db.Scalar("select pwd from a_users where name=?", strName));
+			Edit(oSite, Url, strName + " full", "txtEditFullName", strName + " full", "txtEditName", strName, "txtEditPwd", "", "txtEditEmailAddress", "b@example.org");
+			Assert.Contains("AdMentor admin interface", new Site().Login(strName, "pw2"));
 
 			Assert.DoesNotContain(strName, Delete(oSite, Url, strName + " full"));
 			Assert.Equal(0, Db.Int("select count(*) from a_users where name=?", strName));

@@ -133,7 +133,7 @@ namespace AdMentorNET.Tests
 
 		public static int User(string strName, string strPwd, bool fAdmin = false)
 		{
-			return Insert("insert into a_users(name, pwd, admin, emailaddress, fullname) values(?, ?, ?, '', ?)", strName, strPwd, fAdmin ? 1 : 0, strName + " full");
+			return Insert("insert into a_users(name, pwd, admin, emailaddress, fullname) values(?, ?, ?, '', ?)", strName, AdMentorUser.HashPassword(strPwd), fAdmin ? 1 : 0, strName + " full");
 		}
 
 		/// <summary>A regular banner in the zone, valid from yesterday to next year unless told otherwise.</summary>

@@ -4,6 +4,7 @@ using System.Web.SessionState;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
+using System.Security.Cryptography;
 
 namespace AdMentorNET
 {
@@ -53,7 +54,8 @@ namespace AdMentorNET
 				Int32 old_fldAuto = Convert.ToInt32(dr["fldAuto"]);
 				string old_name = dr["name"].ToString();
 				string old_pwd = dr["pwd"].ToString();
-				if (old_name == strLogin && old_pwd == strPwd )
+				int nSaltEnd = old_pwd.IndexOf(':');
+				if (old_name == strLogin && nSaltEnd > 0 && old_pwd == HashPassword(strPwd, old_pwd.Substring(0, nSaltEnd)) )
 				{
 					return old_fldAuto;
 				}
@@ -61,5 +63,21 @@ namespace AdMentorNET
 			return -1;
 		}
 
+		/// <summary>
+		/// The form a password is stored in: "salt:hash", a new random salt and the PBKDF2 hash of
+		/// the password with it, both in Base64.
+		/// </summary>
+		public static string HashPassword(string strPwd)
+		{
+			byte[] abSalt = new byte[12];
+			new RNGCryptoServiceProvider().GetBytes(abSalt);
+			return HashPassword(strPwd, Convert.ToBase64String(abSalt));
+		}
+
+		private static string HashPassword(string strPwd, string strSalt)
+		{
+			Rfc2898DeriveBytes oHash = new Rfc2898DeriveBytes(strPwd, Convert.FromBase64String(strSalt), 10000);
+			return strSalt + ":" + Convert.ToBase64String(oHash.GetBytes(20));
+		}
 	}
 }

@@ -33,7 +33,7 @@ namespace AdMentorNET
 
 		private void btnSave_Click(object sender, System.EventArgs e)
 		{
-			string strPwd = (txtPassword.Text == "") ? m_oUser.m_strPwd : txtPassword.Text;
+			string strPwd = (txtPassword.Text == "") ? m_oUser.m_strPwd : AdMentorUser.HashPassword(txtPassword.Text);
 			IDbConnection oConn = AdMentorDatabase.GetConnection();
 			IDbCommand cmd = oConn.CreateCommand();
 			cmd.CommandText = "update a_users set fullname=?, emailaddress=?, pwd=? where fldAuto=?";

@@ -12,7 +12,7 @@
 		</asp:TemplateColumn>
 		<asp:TemplateColumn HeaderText="Password">
 			<ItemTemplate>***</ItemTemplate>
-			<EditItemTemplate><asp:TextBox id="txtEditPwd" runat="server" Text='<%# DataBinder.Eval(Container.DataItem, "pwd") %>' /></EditItemTemplate>
+			<EditItemTemplate><asp:TextBox id="txtEditPwd" runat="server" /> (empty keeps the current one)</EditItemTemplate>
 		</asp:TemplateColumn>
 		<asp:TemplateColumn HeaderText="E-mail address">
 			<ItemTemplate><%# DataBinder.Eval(Container.DataItem, "emailaddress") %></ItemTemplate>

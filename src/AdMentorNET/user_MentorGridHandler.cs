@@ -25,8 +25,11 @@ namespace AdMentorNET
 
 			row["name"]= txtEditName.Text;
 			row["fullname"]= editFullName.Text;
-			// The password text is stored exactly as entered.
-			row["pwd"]= txtEditPwd.Text;		
+			// The password is stored hashed. An empty box keeps an existing user's password.
+			if (fIsInsert || txtEditPwd.Text != "")
+			{
+				row["pwd"]= AdMentorUser.HashPassword(txtEditPwd.Text);
+			}
 			row["admin"]= cbEditAdmin.Checked;
 			row["emailaddress"]= txtEmailAddress.Text;
 		}

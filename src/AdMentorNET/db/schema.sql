@@ -62,5 +62,6 @@ CREATE TABLE a_traceclicks (
 	ip VARCHAR(20)
 );
 
--- The first administrator; change the password under "My account".
-INSERT INTO a_users (name, pwd, admin, emailaddress, fullname) VALUES ('admin', 'admin', 1, '', 'Administrator');
+-- The first administrator, password "admin" (stored as "salt:hash", see AdMentorUser.HashPassword); change it
+-- under "My account".
+INSERT INTO a_users (name, pwd, admin, emailaddress, fullname) VALUES ('admin', '/NF3/c80QFkqj/S/:DM+h6o332zzbYGU3KCxAsCCjnpI=', 1, '', 'Administrator');
