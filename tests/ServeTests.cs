@@ -68,7 +68,7 @@ namespace AdMentorNET.Tests
 		public void IFrameAndScriptShowTheClickLinkAndImage()
 		{
 			int nZone = Db.Zone(), nPos = Db.AdPos();
-			int nBanner = Db.Banner(nZone, nPos);
+			int nBanner = Db.Banner(nZone, nPos, strAlt: "Bob's");
 			string strArgs = "z=" + nZone + "&a=" + nPos;
 			string strClick = "/admentorserve.aspx?type=click&bannerid=" + nBanner;
 			string strImg = "src=\"http://img.example/" + Db.Name(nBanner) + ".gif\"";
@@ -78,7 +78,7 @@ namespace AdMentorNET.Tests
 			Assert.Contains(strImg, strFrame);
 			string strScript = new Site().Get("admentorserve.aspx?type=js&" + strArgs);
 			Assert.StartsWith("document.write('<a href=\"http://127.0.0.1" + strClick, strScript);
-			Assert.Contains(strImg, strScript);
+			Assert.Contains(strImg + " alt=\"Bob\\'s\">');", strScript);
 		}
 
 		[Fact]
@@ -97,6 +97,14 @@ namespace AdMentorNET.Tests
 
 			string strScript = new Site().Get("admentorserve.aspx?type=js&z=" + nZone + "&a=" + nPos);
 			Assert.Matches("^document.write\\('<'\\+'p>n=[56] <'\\+'a href=\"http://127.0.0.1/admentorserve.aspx\\?type=click&bannerid=" + nBanner + "&encurl=", strScript);
+		}
+
+		[Fact]
+		public void HtmlBannerTagWithoutItsEndIsServedAsItIs()
+		{
+			int nZone = Db.Zone(), nPos = Db.AdPos();
+			Db.Banner(nZone, nPos, strHtml: "<p>n=</p><ADM_RANDOM-1-5");
+			Assert.Equal("<p>n=</p><ADM_RANDOM-1-5", new Site().Get("admentorserve.aspx?type=iframe&z=" + nZone + "&a=" + nPos));
 		}
 
 		[Fact]

@@ -138,11 +138,11 @@ namespace AdMentorNET.Tests
 
 		/// <summary>A regular banner in the zone, valid from yesterday to next year unless told otherwise.</summary>
 		public static int Banner(int nZone, int nAdPos, string strFrom = null, string strTo = null, int nWeight = 1,
-			int nMaxClicks = 0, int nClicks = 0, int nMaxImpressions = 0, int nShows = 0, int nAdvertiser = 1, string strHtml = null)
+			int nMaxClicks = 0, int nClicks = 0, int nMaxImpressions = 0, int nShows = 0, int nAdvertiser = 1, string strHtml = null, string strAlt = "")
 		{
 			string strName = Unique("banner");
-			int nId = Insert("insert into a_banner(name, redirurl, gifurl, alttext, weight, showcount, clickcount, maxclicks, maximpressions, validfromdate, validtodate, adpos_id, advid, ishtml, htmlcode, cantrackclicks) values(?, ?, ?, '', ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, 1)",
-				strName, "http://target.example/" + strName, "http://img.example/" + strName + ".gif", nWeight, nShows, nClicks, nMaxClicks, nMaxImpressions,
+			int nId = Insert("insert into a_banner(name, redirurl, gifurl, alttext, weight, showcount, clickcount, maxclicks, maximpressions, validfromdate, validtodate, adpos_id, advid, ishtml, htmlcode, cantrackclicks) values(?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, ?, 1)",
+				strName, "http://target.example/" + strName, "http://img.example/" + strName + ".gif", strAlt, nWeight, nShows, nClicks, nMaxClicks, nMaxImpressions,
 				strFrom ?? DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd"), strTo ?? DateTime.Now.AddYears(1).ToString("yyyy-MM-dd"),
 				nAdPos, nAdvertiser, strHtml == null ? 0 : 1, strHtml ?? " ");
 			if (nZone > 0) Insert("insert into a_banzone(bannerid, zoneid) values(?, ?)", nId, nZone);

@@ -152,7 +152,7 @@ namespace AdMentorNET
 			while (true)
 			{
 				nPos =  strRetTxt.IndexOf("<ADM_RANDOM-");
-				if (nPos <= 0) break; 
+				if (nPos < 0) break; 
 				
 				string strBeforePos = strRetTxt.Substring(0, nPos);
 				string strAfterPos = strRetTxt.Substring(nPos+1);
@@ -175,11 +175,12 @@ namespace AdMentorNET
 					}
 					strRetTxt = strBeforePos + nRes.ToString() + strAfterPos;
 				}
+				else break;
 			}
 			while (true)
 			{
 				nPos =  strRetTxt.IndexOf("<ADM_CLICKURL-");
-				if (nPos <= 0) break;
+				if (nPos < 0) break;
 				
 				string strBeforePos = strRetTxt.Substring(0, nPos);
 				string strAfterPos = strRetTxt.Substring(nPos+1);
@@ -197,6 +198,7 @@ namespace AdMentorNET
 					s3 = strM + Server.UrlEncode( myEnc.EncryptData(s3));
 					strRetTxt = strBeforePos + s3 + strAfterPos;
 				}
+				else break;
 			}
 			return strRetTxt;
 		}
@@ -239,10 +241,10 @@ namespace AdMentorNET
 					strScript += " target=_top";
 				}
 				strScript += ">');\n";
-				strScript += "document.write('<img border=\"0\" src=\"" + dr["gifurl"] + "\"";
+				strScript += "document.write('<img border=\"0\" src=\"" + this.MakeJava(dr["gifurl"].ToString()) + "\"";
 				if (dr["alttext"] != null && dr["alttext"].ToString() != "")
 				{
-					strScript += " alt=\"" + dr["alttext"].ToString() + "\"";
+					strScript += " alt=\"" + this.MakeJava(dr["alttext"].ToString()) + "\"";
 				}
 				strScript += ">');\n";
 				strScript += "document.write('</a>');\n";
@@ -349,7 +351,7 @@ namespace AdMentorNET
 				return null;
 			}
 			
-			int nRes = Convert.ToInt32(prnd.Next(1, nTotWeight));	
+			int nRes = Convert.ToInt32(prnd.Next(1, nTotWeight + 1));	
 
 			foreach (DataRow dr in dt.Rows)
 			{
