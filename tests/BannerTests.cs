@@ -65,6 +65,8 @@ namespace AdMentorNET.Tests
 			string strName = Db.Unique("edited");
 			oSite.Post(Url, strPage, Update, Row + "txtEditName", strName, Row + "txtEditWeight", "7", Row + "lbEditZones", nOtherZone.ToString());
 			Assert.Equal(7, Db.Int("select weight from a_banner where bannerid=? and name=?", nBanner, strName));
+			Assert.Equal(DateTime.Now.AddDays(-1).ToString("yyyy-MM-dd") + " " + DateTime.Now.AddYears(1).ToString("yyyy-MM-dd"),
+				Db.Scalar("select concat(validfromdate, ' ', validtodate) from a_banner where bannerid=?", nBanner));
 			Assert.Equal(nOtherZone, Db.Int("select zoneid from a_banzone where bannerid=?", nBanner));
 		}
 
@@ -86,10 +88,10 @@ namespace AdMentorNET.Tests
 		}
 
 		[Fact]
-		public void FilterByZoneAndSortByWeightBothWays()
+		public void FilterByZoneSortByWeightBothWaysThenByShows()
 		{
 			int nZone = Db.Zone(), nPos = Db.AdPos();
-			int nLight = Db.Banner(nZone, nPos, nWeight: 1), nHeavy = Db.Banner(nZone, nPos, nWeight: 9);
+			int nLight = Db.Banner(nZone, nPos, nWeight: 1, nShows: 5), nHeavy = Db.Banner(nZone, nPos, nWeight: 9, nShows: 1);
 			int nElsewhere = Db.Banner(Db.Zone(), nPos);
 			Site oSite = Site.AsAdmin();
 			string strPage = oSite.Post(Url, oSite.Get(Url), "ctl00$Button1", "ctl00$lbFilterZones", nZone.ToString(), "ctl00$lblActiveStatus", "Active");
@@ -98,6 +100,8 @@ namespace AdMentorNET.Tests
 			strPage = oSite.Post(Url, strPage, null, "ctl00$lbFilterZones", nZone.ToString(), "ctl00$lblActiveStatus", "Active", "__EVENTTARGET", "ctl00$oDataGrid$ctl00$ctl04");
 			Assert.True(strPage.IndexOf(Db.Name(nLight)) < strPage.IndexOf(Db.Name(nHeavy)), strPage);
 			strPage = oSite.Post(Url, strPage, null, "ctl00$lbFilterZones", nZone.ToString(), "ctl00$lblActiveStatus", "Active", "__EVENTTARGET", "ctl00$oDataGrid$ctl00$ctl04");
+			Assert.True(strPage.IndexOf(Db.Name(nHeavy)) < strPage.IndexOf(Db.Name(nLight)), strPage);
+			strPage = oSite.Post(Url, strPage, null, "ctl00$lbFilterZones", nZone.ToString(), "ctl00$lblActiveStatus", "Active", "__EVENTTARGET", "ctl00$oDataGrid$ctl00$ctl05");
 			Assert.True(strPage.IndexOf(Db.Name(nHeavy)) < strPage.IndexOf(Db.Name(nLight)), strPage);
 		}
 

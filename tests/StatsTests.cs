@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Xunit;
 
 namespace AdMentorNET.Tests
@@ -53,6 +54,39 @@ namespace AdMentorNET.Tests
 			Assert.Contains("<td>" + Day(3) + "</td><td>3</td><td>1</td>", strPage);
 			Assert.Contains("<td>" + Day(0) + "</td><td>5</td><td>1</td>", strPage);
 			Assert.DoesNotContain(Day(30), strPage);
+		}
+
+		[Fact]
+		public void AChosenStartDateHoldsForTheNextReport()
+		{
+			int nZone;
+			BannerWithStats(out nZone);
+			DateTime dtStart = DateTime.Now.AddDays(-40);
+			Site oSite = Site.AsAdmin();
+			string strPage = oSite.Post(Url, oSite.Get(Url), "ctl00$Button3", "ctl00$lbFilterZones", nZone.ToString(), "ctl00$ddlYearStart", dtStart.Year.ToString(),
+				"ctl00$ddlMonthStart", dtStart.ToString("MMMM", CultureInfo.InvariantCulture), "ctl00$ddlDayStart", dtStart.Day.ToString());
+			Assert.Contains("<td>" + Day(30) + "</td><td>100</td>", strPage);
+
+			strPage = oSite.Post(Url, strPage, "ctl00$Button1", "ctl00$lbFilterZones", nZone.ToString());
+			Assert.Contains("<td><b>TOTAL</b></td><td>&nbsp;</td><td><b>108</b></td>", strPage);
+		}
+
+		[Fact]
+		public void TotalsSortByTheClickedColumn()
+		{
+			int nZone = Db.Zone();
+			int nFirst = Db.Banner(nZone, Db.Insert("insert into a_adposition(name, defaultbanner) values(?, 0)", Db.Unique("pa")));
+			int nSecond = Db.Banner(nZone, Db.Insert("insert into a_adposition(name, defaultbanner) values(?, 0)", Db.Unique("pb")));
+			Db.Scalar("update a_banner set name=concat(?, name) where bannerid=?", "a", nFirst);
+			Db.Scalar("update a_banner set name=concat(?, name) where bannerid=?", "b", nSecond);
+			Site oSite = Site.AsAdmin();
+			string strPage = Report(oSite, "ctl00$Button1", nZone);
+
+			foreach (string strColumn in new[] { "ctl00", "ctl01" })
+			{
+				strPage = oSite.Post(Url, strPage, null, "ctl00$lbFilterZones", nZone.ToString(), "__EVENTTARGET", "ctl00$oDataGrid$ctl00$" + strColumn);
+				Assert.True(strPage.IndexOf(Db.Name(nFirst)) < strPage.IndexOf(Db.Name(nSecond)), strPage);
+			}
 		}
 
 		[Fact]

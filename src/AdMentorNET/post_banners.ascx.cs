@@ -304,7 +304,7 @@ namespace AdMentorNET
 				return m_oStringListDays;
 			}
 			// The list always has 31 days, whatever the month, so a day past the month's end can
-			// be chosen.
+			// be chosen. MakeDate saves it as the month's last day.
 			m_oStringListDays=new string[31];
 			for(int i=1;i<=31;i++)
 			{
@@ -807,10 +807,9 @@ namespace AdMentorNET
 			{
 				ferUpdate.Row["htmlcode"] = ((TextBox)itm.FindControl("txtEditHTMLCode")).Text;
 				// Click tracking counts as possible only when the HTML holds the <ADM_CLICKURL
-				// marker after its first character. A marker at index 0 gives npos 0 and is
-				// treated as not found, the same as -1.
+				// marker, at any position.
 				int npos = ferUpdate.Row["htmlcode"].ToString().IndexOf("<ADM_CLICKURL");
-				ferUpdate.Row["cantrackclicks"]=(npos>0);
+				ferUpdate.Row["cantrackclicks"]=(npos>=0);
 			}
 			else
 			{
@@ -868,7 +867,8 @@ namespace AdMentorNET
 		/// <summary>
 		/// Returns "yyyy-MM-dd". The month list values are matched against the month names to get
 		/// the month number. For example "March" and day "7" in 2005 give "2005-03-07". Day and
-		/// month are padded to two digits.
+		/// month are padded to two digits. A day past the month's end, such as 31 February, gives
+		/// the month's last day.
 		/// </summary>
 		private string MakeDate(DataGridItem itm,string sDay, string sMonth , string sYear)
 		{
@@ -892,6 +892,11 @@ namespace AdMentorNET
 			}
 				
 			string sYearValue = ((DropDownList)itm.FindControl(sYear)).SelectedItem.Text;
+			int nLastDay = DateTime.DaysInMonth(Convert.ToInt32(sYearValue), Convert.ToInt32(sMonthValue));
+			if(Convert.ToInt32(sDayValue)>nLastDay)
+			{
+				sDayValue = nLastDay.ToString();
+			}
 
 			if(sMonthValue.Length==1)
 			{
@@ -984,9 +989,10 @@ namespace AdMentorNET
 		{
 			// This handler is the same as oDataGrid_SortCommand_1, and only that one is wired up
 			// in InitializeComponent.
-			if(Attributes["sortfield-z"]==null)
+			if(Attributes["sortfield-z"]!=e.SortExpression)
 			{
 				Attributes.Add("sortfield-z",e.SortExpression);
+				Attributes.Remove("sortdirection-z");
 			}
 			if(Attributes["sortdirection-z"]==null)
 			{
@@ -1156,11 +1162,12 @@ namespace AdMentorNET
 
 		private void oDataGrid_SortCommand_1(object source, System.Web.UI.WebControls.DataGridSortCommandEventArgs e)
 		{
-			// The sort field is stored only the first time, so clicking other columns after that
-			// only toggles the direction of the first field chosen.
-			if(Attributes["sortfield-z"]==null)
+			// A click on another column sorts by that column, ascending. Clicking the same column
+			// again toggles the direction.
+			if(Attributes["sortfield-z"]!=e.SortExpression)
 			{
 				Attributes.Add("sortfield-z",e.SortExpression);
+				Attributes.Remove("sortdirection-z");
 			}
 			if(Attributes["sortdirection-z"]==null)
 			{

@@ -765,14 +765,15 @@ namespace AdMentorNET
 		}
 
 		/// <summary>
-		/// The first sort stores the clicked field. Later clicks only flip the direction between
-		/// ASC and DESC; the stored field is never replaced.
+		/// A click on another column sorts by that column, ascending. Clicking the same column again
+		/// flips the direction between ASC and DESC.
 		/// </summary>
 		private void oDataGrid_SortCommand(object source, DataGridSortCommandEventArgs e)
 		{
-			if (Attributes["sortfield-z"] == null)
+			if (Attributes["sortfield-z"] != e.SortExpression)
 			{
 				Attributes.Add("sortfield-z",e.SortExpression);
+				Attributes.Remove("sortdirection-z");
 			}
 			if (Attributes["sortdirection-z"] == null)
 			{
@@ -846,8 +847,8 @@ namespace AdMentorNET
 
 		/// <summary>
 		/// Builds both dates from the dropdowns. The end date is always stored. The start date is
-		/// stored only when it sorts after the end date, because the string comparison works on
-		/// zero-padded "yyyy-MM-dd".
+		/// stored only when it does not sort after the end date, because the string comparison
+		/// works on zero-padded "yyyy-MM-dd".
 		/// </summary>
 		private void RunReport()
 		{
@@ -877,7 +878,7 @@ namespace AdMentorNET
 				strStartDate += "0";
 			}
 			strStartDate += ddlDayStart.SelectedItem.Value;
-			if (strEndDate.CompareTo(strStartDate) < 0)
+			if (strEndDate.CompareTo(strStartDate) >= 0)
 			{
 				ViewState["startdate"] = strStartDate;
 			}
