@@ -115,9 +115,14 @@ namespace AdMentorNET
 		{
 			IDbConnection tmpconn = iConn;
 			if (iConn == null) { tmpconn = AdMentorDatabase.GetConnection();}			
-			DataTable temp = MentorDBExecutor.GetTable(tmpconn, strSQL);
-			if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}			
-			return temp;
+			try
+			{
+				return MentorDBExecutor.GetTable(tmpconn, strSQL);
+			}
+			finally
+			{
+				if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}
+			}
 		}
 
 		/// <summary>
@@ -136,8 +141,16 @@ namespace AdMentorNET
 			cmd1.Parameters.Add(MentorDBCreateClass.CreateVarcharParameter(tmpconn, "@enddate", Math.Max(strEnd.Length, 1), strEnd));
 			DbDataAdapter da = MentorDBCreateClass.CreateDataAdapter("", tmpconn);
 			((IDbDataAdapter)da).SelectCommand = cmd1;
-			da.Fill(dsData, "temp");
-			if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}
+			try
+			{
+				da.Fill(dsData, "temp");
+			}
+			finally
+			{
+				cmd1.Dispose();
+				da.Dispose();
+				if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}
+			}
 			return dsData.Tables["temp"];
 		}
 
@@ -517,15 +530,20 @@ namespace AdMentorNET
 			strSQL+=" ORDER BY " + strSortField + " " + strSortDirection;
 			IDbConnection tmpconn = iConn;
 			if (iConn == null) { tmpconn = AdMentorDatabase.GetConnection();}			
-			DataTable dt =  GetTable(tmpconn, strSQL);					
-
-
-			foreach(DataRow dr1 in dt.Rows)
+			DataTable dt;
+			try
 			{
-				dr1["bclickcount"] = GetStatsForBanner(tmpconn, "clicks", (int)dr1["bbannerid"],strStartDate, strEndDate);
-				dr1["bshowcount"] = GetStatsForBanner(tmpconn, "shows", (int)dr1["bbannerid"], strStartDate, strEndDate);
+				dt =  GetTable(tmpconn, strSQL);
+				foreach(DataRow dr1 in dt.Rows)
+				{
+					dr1["bclickcount"] = GetStatsForBanner(tmpconn, "clicks", (int)dr1["bbannerid"],strStartDate, strEndDate);
+					dr1["bshowcount"] = GetStatsForBanner(tmpconn, "shows", (int)dr1["bbannerid"], strStartDate, strEndDate);
+				}
 			}
-			if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}			
+			finally
+			{
+				if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}
+			}
 			return dt;
 		}
 

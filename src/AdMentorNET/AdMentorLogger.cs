@@ -36,6 +36,8 @@ namespace AdMentorNET
 			cmd.ExecuteNonQuery();
 		}
 
+		// One request at a time, so two first views of a banner on a new day can't both insert its row.
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
 		public static void LogStats2(IDbConnection iConn, int nBannerID, string strClickOrShow)
 		{
 			IDbCommand cmd = iConn.CreateCommand();
