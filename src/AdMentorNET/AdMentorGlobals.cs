@@ -13,9 +13,12 @@ namespace AdMentorNET
 		{
 		}
 	
+		/// <summary>
+		/// The key of the click links' encrypted addresses: web.config's AdMentorEncryptionKey.
+		/// </summary>
 		public static string GetEncryptionKey()
 		{
-			return "CHANGEME";
+			return System.Configuration.ConfigurationSettings.AppSettings["AdMentorEncryptionKey"];
 		}
 		#region Incredible Navigation
 
