@@ -177,8 +177,15 @@ namespace AdMentorNET
 		{
 			IDbConnection tmpconn = iConn;
 			if (iConn == null) { tmpconn = AdMentorDatabase.GetConnection();}			
-			DataTable temp= MentorDBExecutor.GetTable1VarCharParam(tmpconn,"select * from a_users where name=?", strLoginName, 50);
-			if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}			
+			DataTable temp;
+			try
+			{
+				temp= MentorDBExecutor.GetTable1VarCharParam(tmpconn,"select * from a_users where name=?", strLoginName, 50);
+			}
+			finally
+			{
+				if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}
+			}
 			return temp;
 		}
 
@@ -337,43 +344,50 @@ namespace AdMentorNET
 			strSQL+= " WHERE " + strWhere + "";
 			IDbConnection tmpconn = iConn;
 			if (iConn == null) { tmpconn = AdMentorDatabase.GetConnection();}			
-			DataTable dt =  GetTable(tmpconn, strSQL);					
-
-			// Just to add a new column called zones
-			DataColumn dc1 =  new DataColumn("zones", System.Type.GetType("System.String"));
-			dt.Columns.Add(dc1);
-
-			// to preserve backward compability
-			dc1 = new DataColumn("bbannerid", System.Type.GetType("System.Int32"));
-			dt.Columns.Add(dc1);
-
-			// to preserve backward compability
-			dc1 = new DataColumn("bweight", System.Type.GetType("System.Int32"));
-			dt.Columns.Add(dc1);
-
-			// to preserve backward compability
-			dc1 = new DataColumn("bshowcount", System.Type.GetType("System.Int32"));
-			dt.Columns.Add(dc1);
-
-			// to preserve backward compability
-			dc1 = new DataColumn("bclickcount", System.Type.GetType("System.Int32"));
-			dt.Columns.Add(dc1);
-
-			// to preserve backward compability
-			dc1 = new DataColumn("pname", System.Type.GetType("System.Int32"));
-			dt.Columns.Add(dc1);
-
-			foreach(DataRow dr1 in dt.Rows)
+			DataTable dt;
+			try
 			{
-				dr1["zones"] = GetZoneNamesForBanner(tmpconn, (int)dr1["bannerid"]);
-				dr1["bbannerid"] = (int)dr1["bannerid"];
-				dr1["bweight"] = 0;
-				dr1["bshowcount"] = 0;
-				dr1["bclickcount"] = 0;
-				dr1["pname"] = 0;
+				dt =  GetTable(tmpconn, strSQL);
+
+				// Just to add a new column called zones
+				DataColumn dc1 =  new DataColumn("zones", System.Type.GetType("System.String"));
+				dt.Columns.Add(dc1);
+
+				// to preserve backward compability
+				dc1 = new DataColumn("bbannerid", System.Type.GetType("System.Int32"));
+				dt.Columns.Add(dc1);
+
+				// to preserve backward compability
+				dc1 = new DataColumn("bweight", System.Type.GetType("System.Int32"));
+				dt.Columns.Add(dc1);
+
+				// to preserve backward compability
+				dc1 = new DataColumn("bshowcount", System.Type.GetType("System.Int32"));
+				dt.Columns.Add(dc1);
+
+				// to preserve backward compability
+				dc1 = new DataColumn("bclickcount", System.Type.GetType("System.Int32"));
+				dt.Columns.Add(dc1);
+
+				// to preserve backward compability
+				dc1 = new DataColumn("pname", System.Type.GetType("System.Int32"));
+				dt.Columns.Add(dc1);
+
+				foreach(DataRow dr1 in dt.Rows)
+				{
+					dr1["zones"] = GetZoneNamesForBanner(tmpconn, (int)dr1["bannerid"]);
+					dr1["bbannerid"] = (int)dr1["bannerid"];
+					dr1["bweight"] = 0;
+					dr1["bshowcount"] = 0;
+					dr1["bclickcount"] = 0;
+					dr1["pname"] = 0;
 	
+				}
 			}
-			if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}			
+			finally
+			{
+				if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}
+			}
 
 			return dt;
 		}
@@ -404,8 +418,15 @@ namespace AdMentorNET
 
 			IDbConnection tmpconn = iConn;
 			if (iConn == null) { tmpconn = AdMentorDatabase.GetConnection();}			
-			long retval =  MentorDBExecutor.GetScalar(tmpconn, strSQL);
-			if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}			
+			long retval;
+			try
+			{
+				retval =  MentorDBExecutor.GetScalar(tmpconn, strSQL);
+			}
+			finally
+			{
+				if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}
+			}
 
 			return retval;
 		}
@@ -423,8 +444,15 @@ namespace AdMentorNET
 
 			IDbConnection tmpconn = iConn;
 			if (iConn == null) { tmpconn = AdMentorDatabase.GetConnection();}			
-			long retval =  MentorDBExecutor.GetScalar(tmpconn, strSQL);
-			if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}			
+			long retval;
+			try
+			{
+				retval =  MentorDBExecutor.GetScalar(tmpconn, strSQL);
+			}
+			finally
+			{
+				if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}
+			}
 
 			return retval;
 		}
@@ -441,8 +469,15 @@ namespace AdMentorNET
 
 			IDbConnection tmpconn = iConn;
 			if (iConn == null) { tmpconn = AdMentorDatabase.GetConnection();}			
-			long retval =  MentorDBExecutor.GetScalar(tmpconn, strSQL);
-			if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}			
+			long retval;
+			try
+			{
+				retval =  MentorDBExecutor.GetScalar(tmpconn, strSQL);
+			}
+			finally
+			{
+				if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}
+			}
 
 			return retval;
 		}
@@ -585,15 +620,22 @@ namespace AdMentorNET
 			IDbConnection tmpconn = iConn;
 			if (iConn == null) { tmpconn = AdMentorDatabase.GetConnection();}			
 
-			DataTable dt =  GetTable(tmpconn, strSQL);
-			DataColumn dc1 =  new DataColumn("zones", System.Type.GetType("System.String"));
-			dt.Columns.Add(dc1);
-
-			foreach(DataRow dr1 in dt.Rows)
+			DataTable dt;
+			try
 			{
-				dr1["zones"] = GetZoneNamesForBanner(tmpconn, (int)dr1["bbannerid"]);
+				dt =  GetTable(tmpconn, strSQL);
+				DataColumn dc1 =  new DataColumn("zones", System.Type.GetType("System.String"));
+				dt.Columns.Add(dc1);
+
+				foreach(DataRow dr1 in dt.Rows)
+				{
+					dr1["zones"] = GetZoneNamesForBanner(tmpconn, (int)dr1["bbannerid"]);
+				}
 			}
-			if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}			
+			finally
+			{
+				if (iConn == null) { tmpconn.Close(); tmpconn.Dispose();}
+			}
 
 			return dt;
 		}

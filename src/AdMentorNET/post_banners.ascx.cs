@@ -756,105 +756,109 @@ namespace AdMentorNET
 
 			// get the current database connection
 			IDbConnection oConnection = GetDB();
-
-			// Update the database using the MentorDBUpdater class
-			MentorDBUpdater ferUpdate = new MentorDBUpdater(oConnection,sSQL);
-
-			// Get the datagrid item being edited
-			DataGridItem itm = oDataGrid.Items[oDataGrid.EditItemIndex] ;
-			ferUpdate.Row["name"] = ((TextBox)itm.FindControl("txtEditName")).Text;
-			ferUpdate.Row["redirurl"] = ((TextBox)itm.FindControl("txtEditRedirUrl")).Text;
-			ferUpdate.Row["gifurl"] = ((TextBox)itm.FindControl("txtEditGifUrl")).Text;
-			ferUpdate.Row["weight"] = ((TextBox)itm.FindControl("txtEditWeight")).Text;
-			ferUpdate.Row["alttext"] = ((TextBox)itm.FindControl("txtEditAlttext")).Text;
-
-			if(ferUpdate.IsNewRecord)
+			try
 			{
-				ferUpdate.Row["showcount"]=0;
-				ferUpdate.Row["clickcount"]=0;
-			}
+				// Update the database using the MentorDBUpdater class
+				MentorDBUpdater ferUpdate = new MentorDBUpdater(oConnection,sSQL);
+
+				// Get the datagrid item being edited
+				DataGridItem itm = oDataGrid.Items[oDataGrid.EditItemIndex] ;
+				ferUpdate.Row["name"] = ((TextBox)itm.FindControl("txtEditName")).Text;
+				ferUpdate.Row["redirurl"] = ((TextBox)itm.FindControl("txtEditRedirUrl")).Text;
+				ferUpdate.Row["gifurl"] = ((TextBox)itm.FindControl("txtEditGifUrl")).Text;
+				ferUpdate.Row["weight"] = ((TextBox)itm.FindControl("txtEditWeight")).Text;
+				ferUpdate.Row["alttext"] = ((TextBox)itm.FindControl("txtEditAlttext")).Text;
+
+				if(ferUpdate.IsNewRecord)
+				{
+					ferUpdate.Row["showcount"]=0;
+					ferUpdate.Row["clickcount"]=0;
+				}
 			
-			ferUpdate.Row["adpos_id"] = ((DropDownList)itm.FindControl("lbEditAdPosition")).SelectedItem.Value;
-			ferUpdate.Row["validfromdate"] = MakeDate(itm,"lblDayStart","lblMonthStart","lblYearStart");
-			// Only new HTML banners force maxclicks to 0. On edit the textbox value is saved even
-			// for HTML banners, with an empty box stored as 0.
-			if(ferUpdate.IsNewRecord)
-			{
+				ferUpdate.Row["adpos_id"] = ((DropDownList)itm.FindControl("lbEditAdPosition")).SelectedItem.Value;
+				ferUpdate.Row["validfromdate"] = MakeDate(itm,"lblDayStart","lblMonthStart","lblYearStart");
+				// Only new HTML banners force maxclicks to 0. On edit the textbox value is saved even
+				// for HTML banners, with an empty box stored as 0.
+				if(ferUpdate.IsNewRecord)
+				{
+					if(IsHtml()==true)
+					{
+						ferUpdate.Row["maxclicks"] = 0;
+						ferUpdate.Row["ishtml"]=true;
+					}
+					else
+					{
+						ferUpdate.Row["ishtml"]=false;
+						ferUpdate.Row["maxclicks"] = ((TextBox)itm.FindControl("txtEditMaxClicks")).Text;
+					}
+				}
+				else
+				{
+					if(((TextBox)itm.FindControl("txtEditMaxClicks")).Text=="")
+					{
+						ferUpdate.Row["maxclicks"] = 0;
+					}
+					else
+					{
+						ferUpdate.Row["maxclicks"] = ((TextBox)itm.FindControl("txtEditMaxClicks")).Text;
+					}
+				}
+			
 				if(IsHtml()==true)
 				{
-					ferUpdate.Row["maxclicks"] = 0;
-					ferUpdate.Row["ishtml"]=true;
+					ferUpdate.Row["htmlcode"] = ((TextBox)itm.FindControl("txtEditHTMLCode")).Text;
+					// Click tracking counts as possible only when the HTML holds the <ADM_CLICKURL
+					// marker, at any position.
+					int npos = ferUpdate.Row["htmlcode"].ToString().IndexOf("<ADM_CLICKURL");
+					ferUpdate.Row["cantrackclicks"]=(npos>=0);
 				}
 				else
 				{
-					ferUpdate.Row["ishtml"]=false;
-					ferUpdate.Row["maxclicks"] = ((TextBox)itm.FindControl("txtEditMaxClicks")).Text;
+					ferUpdate.Row["htmlcode"] = " ";
+					ferUpdate.Row["cantrackclicks"]=true;
 				}
-			}
-			else
-			{
-				if(((TextBox)itm.FindControl("txtEditMaxClicks")).Text=="")
+				ferUpdate.Row["maximpressions"] = ((TextBox)itm.FindControl("txtEditMaxImpressions")).Text;
+				ferUpdate.Row["validtodate"] = MakeDate(itm,"lblDayEnd","lblMonthEnd","lblYearEnd");
+				ferUpdate.Row["advid"] = ((DropDownList)itm.FindControl("lblAdvertiser")).SelectedItem.Value;
+
+				// save changes
+
+				string nBannerId=iRow.ToString();
+				// if new record fetch the new id
+				if(ferUpdate.IsNewRecord)
 				{
-					ferUpdate.Row["maxclicks"] = 0;
+					// A new record has no key until it is saved, so the generated id is fetched here
+					// and used for the a_banzone rows below.
+					ferUpdate.SaveAndRetrieveID("bannerid");
+					nBannerId = ferUpdate.NewID.ToString();
 				}
 				else
 				{
-					ferUpdate.Row["maxclicks"] = ((TextBox)itm.FindControl("txtEditMaxClicks")).Text;
+					// else do a normal save
+					ferUpdate.Save();
 				}
-			}
-			
-			if(IsHtml()==true)
-			{
-				ferUpdate.Row["htmlcode"] = ((TextBox)itm.FindControl("txtEditHTMLCode")).Text;
-				// Click tracking counts as possible only when the HTML holds the <ADM_CLICKURL
-				// marker, at any position.
-				int npos = ferUpdate.Row["htmlcode"].ToString().IndexOf("<ADM_CLICKURL");
-				ferUpdate.Row["cantrackclicks"]=(npos>=0);
-			}
-			else
-			{
-				ferUpdate.Row["htmlcode"] = " ";
-				ferUpdate.Row["cantrackclicks"]=true;
-			}
-			ferUpdate.Row["maximpressions"] = ((TextBox)itm.FindControl("txtEditMaxImpressions")).Text;
-			ferUpdate.Row["validtodate"] = MakeDate(itm,"lblDayEnd","lblMonthEnd","lblYearEnd");
-			ferUpdate.Row["advid"] = ((DropDownList)itm.FindControl("lblAdvertiser")).SelectedItem.Value;
 
-			// save changes
+				// delete all old entries for the banner id 
+				MentorDBExecutor.RunCommand(oConnection,"delete from a_banzone where bannerid=" + nBannerId);
+				// fetch zones from form
+				ListBox lb = (ListBox)itm.FindControl("lbEditZones");
 
-			string nBannerId=iRow.ToString();
-			// if new record fetch the new id
-			if(ferUpdate.IsNewRecord)
-			{
-				// A new record has no key until it is saved, so the generated id is fetched here
-				// and used for the a_banzone rows below.
-				ferUpdate.SaveAndRetrieveID("bannerid");
-				nBannerId = ferUpdate.NewID.ToString();
-			}
-			else
-			{
-				// else do a normal save
-				ferUpdate.Save();
-			}
-
-			// delete all old entries for the banner id 
-			MentorDBExecutor.RunCommand(oConnection,"delete from a_banzone where bannerid=" + nBannerId);
-			// fetch zones from form
-			ListBox lb = (ListBox)itm.FindControl("lbEditZones");
-
-			for(int j=0;j<lb.Items.Count;j++)
-			{
-				// put new entries for the banner id in
-				if(lb.Items[j].Selected)
+				for(int j=0;j<lb.Items.Count;j++)
 				{
-					sSQL = "insert into a_banzone(bannerid,zoneid) values( " + nBannerId + "," + Convert.ToInt64(lb.Items[j].Value).ToString()  + ")";
-					MentorDBExecutor.RunCommand(oConnection,sSQL);
+					// put new entries for the banner id in
+					if(lb.Items[j].Selected)
+					{
+						sSQL = "insert into a_banzone(bannerid,zoneid) values( " + nBannerId + "," + Convert.ToInt64(lb.Items[j].Value).ToString()  + ")";
+						MentorDBExecutor.RunCommand(oConnection,sSQL);
+					}
 				}
 			}
-			
-			// close connection
-			oConnection.Close();
-			oConnection.Dispose();
+			finally
+			{
+				// close connection
+				oConnection.Close();
+				oConnection.Dispose();
+			}
 			
 			// Leave editing mode
 			oDataGrid.EditItemIndex = -1;
