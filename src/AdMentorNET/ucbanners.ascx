@@ -1,4 +1,4 @@
-<%@ Control Language="c#" AutoEventWireup="false" Codebehind="post_banners.ascx.cs" Inherits="AdMentorNET.ucbanners" %>
+<%@ Control Language="c#" AutoEventWireup="false" Codebehind="ucbanners.ascx.cs" Inherits="AdMentorNET.ucbanners" %>
 <asp:PlaceHolder id="PlaceHolderBefore" runat="server" />
 <asp:Panel id="Panel1" runat="server">
 	<table>

@@ -10,7 +10,7 @@ using Cynelio.Database;
 namespace AdMentorNET
 {
 	/// <summary>
-	/// Summary description for post_banners.
+	/// Summary description for ucbanners.
 	/// </summary>
 	public abstract class ucbanners : System.Web.UI.UserControl
 	{
