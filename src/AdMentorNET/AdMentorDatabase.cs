@@ -410,9 +410,9 @@ namespace AdMentorNET
 		/// <summary>
 		/// Retrieves the banner count for a adposition
 		/// </summary>
-		public static long GetBannerCountForAdpos(IDbConnection iConn, long lAdposíd, bool fActive, bool fNonActive)
+		public static long GetBannerCountForAdpos(IDbConnection iConn, long lAdposId, bool fActive, bool fNonActive)
 		{
-			string strSQL= "select count(*) as antal from a_banner where a_banner.adpos_id =" + lAdposíd;
+			string strSQL= "select count(*) as antal from a_banner where a_banner.adpos_id =" + lAdposId;
 			if (fNonActive == true) { strSQL+=GetActiveBannersSQL(false);}
 			else if (fActive == true) { strSQL+=GetActiveBannersSQL(true);}
 
@@ -461,9 +461,9 @@ namespace AdMentorNET
 		/// <summary>
 		/// Retrieves the banner count for a particular zone id
 		/// </summary>
-		public static long GetBannerCountForZone(IDbConnection iConn, long lUserFldAuto, bool fActive, bool fNonActive)
+		public static long GetBannerCountForZone(IDbConnection iConn, long lZoneId, bool fActive, bool fNonActive)
 		{
-			string strSQL= "select count(*) as antal from a_banzone, a_banner where a_banner.bannerid=a_banzone.bannerid AND a_banzone.zoneid=" + lUserFldAuto;
+			string strSQL= "select count(*) as antal from a_banzone, a_banner where a_banner.bannerid=a_banzone.bannerid AND a_banzone.zoneid=" + lZoneId;
 			if (fNonActive == true) { strSQL+=GetActiveBannersSQL(false);}
 			else if (fActive == true) { strSQL+=GetActiveBannersSQL(true);}
 

@@ -51,13 +51,13 @@ namespace AdMentorNET
 			if (dt.Rows.Count > 0)
 			{
 				System.Data.DataRow dr = dt.Rows[0];
-				Int32 old_fldAuto = Convert.ToInt32(dr["fldAuto"]);
-				string old_name = dr["name"].ToString();
-				string old_pwd = dr["pwd"].ToString();
-				int nSaltEnd = old_pwd.IndexOf(':');
-				if (old_name == strLogin && nSaltEnd > 0 && old_pwd == HashPassword(strPwd, old_pwd.Substring(0, nSaltEnd)) )
+				Int32 nFldAuto = Convert.ToInt32(dr["fldAuto"]);
+				string strName = dr["name"].ToString();
+				string strStoredPwd = dr["pwd"].ToString();
+				int nSaltEnd = strStoredPwd.IndexOf(':');
+				if (strName == strLogin && nSaltEnd > 0 && strStoredPwd == HashPassword(strPwd, strStoredPwd.Substring(0, nSaltEnd)) )
 				{
-					return old_fldAuto;
+					return nFldAuto;
 				}
 			}
 			return -1;

@@ -45,8 +45,8 @@ namespace AdMentorNET
 				DataRow dr =  ReturnBanner(MyDBConn, Request["z"], Request["a"], fIsHtmlOK );
 				if (dr == null)
 				{
-					Int32 nTmp= Convert.ToInt32(Request["a"]);
-					dr = ServeDefaultBanner(nTmp);
+					Int32 nAdPosId= Convert.ToInt32(Request["a"]);
+					dr = ServeDefaultBanner(nAdPosId);
 				}
 				this.Log( MyDBConn, "view", (Int32) dr["bbannerid"] );
 				CurrentPageBanners.AddBanner((Int32) dr["bbannerid"]); 
@@ -190,13 +190,13 @@ namespace AdMentorNET
 				if (nEndPos > 0)
 				{
 					strAfterPos = strRetTxt.Substring(nEndPos+1);
-					string s3 = strRetTxt.Substring(nPos+14, nEndPos-nPos-14);
+					string strUrl = strRetTxt.Substring(nPos+14, nEndPos-nPos-14);
 					EncryptHelper myEnc = new EncryptHelper(AdMentorGlobals.GetEncryptionKey());
-					string strM = "http://" + Request["SERVER_NAME"];
-					strM += Request.FilePath;
-					strM +=  "?type=click&bannerid=" + nBannerId.ToString()+ "&encurl=";
-					s3 = strM + Server.UrlEncode( myEnc.EncryptData(s3));
-					strRetTxt = strBeforePos + s3 + strAfterPos;
+					string strServeUrl = "http://" + Request["SERVER_NAME"];
+					strServeUrl += Request.FilePath;
+					strServeUrl +=  "?type=click&bannerid=" + nBannerId.ToString()+ "&encurl=";
+					strUrl = strServeUrl + Server.UrlEncode( myEnc.EncryptData(strUrl));
+					strRetTxt = strBeforePos + strUrl + strAfterPos;
 				}
 				else break;
 			}
@@ -228,9 +228,9 @@ namespace AdMentorNET
 			else
 			{
 				strScript = "document.write('<a href=\"";
-				string strM = "http://" + Request["SERVER_NAME"];
-				strM += Request.FilePath;
-				strScript += strM + "?type=click&bannerid=" + dr["bbannerid"];
+				string strServeUrl = "http://" + Request["SERVER_NAME"];
+				strServeUrl += Request.FilePath;
+				strScript += strServeUrl + "?type=click&bannerid=" + dr["bbannerid"];
 				strScript += "\"";
 				if (Request["target"] != null && Request["target"].ToString() != "")
 				{
@@ -273,9 +273,9 @@ namespace AdMentorNET
 			else
 			{
 				strHtml = "<html><body><a href=\"";
-				string strM = "http://" + Request["SERVER_NAME"];
-				strM += Request.FilePath;
-				strHtml += strM + "?type=click&bannerid=" + dr["bbannerid"];
+				string strServeUrl = "http://" + Request["SERVER_NAME"];
+				strServeUrl += Request.FilePath;
+				strHtml += strServeUrl + "?type=click&bannerid=" + dr["bbannerid"];
 
 				string s = Server.UrlEncode(Request["HTTP_REFERER"]);
 				strHtml += "&frompage=" + s;

@@ -163,7 +163,7 @@ namespace AdMentorNET
 		/// <summary>
 		/// This function returns the index of the adposition with the given id.
 		/// </summary>
-		public int GetSelectedAdpos(string nId)
+		public int GetSelectedAdpos(string sId)
 		{
 			if(m_dtAdpositions==null)
 			{
@@ -175,7 +175,7 @@ namespace AdMentorNET
 			{
 				// Ids are compared as strings against the DefaultView order. An id that is not
 				// found returns 0, which selects the first row rather than signalling a miss.
-				if(m_dtAdpositions.DefaultView[i]["adposid"].ToString()==nId.ToString())
+				if(m_dtAdpositions.DefaultView[i]["adposid"].ToString()==sId)
 				{
 					return i;
 				}
@@ -186,7 +186,7 @@ namespace AdMentorNET
 		/// <summary>
 		/// This function returns the index of the advertiser with the given id.
 		/// </summary>
-		public int GetSelectedAdvertiser(string nId)
+		public int GetSelectedAdvertiser(string sId)
 		{
 			if(m_dtAdvertisers==null)
 			{
@@ -196,7 +196,7 @@ namespace AdMentorNET
 			// loop through all
 			for(int i=0;i<m_dtAdvertisers.DefaultView.Count;i++)
 			{
-				if(m_dtAdvertisers.DefaultView[i]["fldauto"].ToString()==nId.ToString())
+				if(m_dtAdvertisers.DefaultView[i]["fldauto"].ToString()==sId)
 				{
 					return i;
 				}
@@ -759,87 +759,87 @@ namespace AdMentorNET
 			try
 			{
 				// Update the database using the MentorDBUpdater class
-				MentorDBUpdater ferUpdate = new MentorDBUpdater(oConnection,sSQL);
+				MentorDBUpdater oUpdater = new MentorDBUpdater(oConnection,sSQL);
 
 				// Get the datagrid item being edited
 				DataGridItem itm = oDataGrid.Items[oDataGrid.EditItemIndex] ;
-				ferUpdate.Row["name"] = ((TextBox)itm.FindControl("txtEditName")).Text;
-				ferUpdate.Row["redirurl"] = ((TextBox)itm.FindControl("txtEditRedirUrl")).Text;
-				ferUpdate.Row["gifurl"] = ((TextBox)itm.FindControl("txtEditGifUrl")).Text;
-				ferUpdate.Row["weight"] = ((TextBox)itm.FindControl("txtEditWeight")).Text;
-				ferUpdate.Row["alttext"] = ((TextBox)itm.FindControl("txtEditAlttext")).Text;
+				oUpdater.Row["name"] = ((TextBox)itm.FindControl("txtEditName")).Text;
+				oUpdater.Row["redirurl"] = ((TextBox)itm.FindControl("txtEditRedirUrl")).Text;
+				oUpdater.Row["gifurl"] = ((TextBox)itm.FindControl("txtEditGifUrl")).Text;
+				oUpdater.Row["weight"] = ((TextBox)itm.FindControl("txtEditWeight")).Text;
+				oUpdater.Row["alttext"] = ((TextBox)itm.FindControl("txtEditAlttext")).Text;
 
-				if(ferUpdate.IsNewRecord)
+				if(oUpdater.IsNewRecord)
 				{
-					ferUpdate.Row["showcount"]=0;
-					ferUpdate.Row["clickcount"]=0;
+					oUpdater.Row["showcount"]=0;
+					oUpdater.Row["clickcount"]=0;
 				}
 			
-				ferUpdate.Row["adpos_id"] = ((DropDownList)itm.FindControl("lbEditAdPosition")).SelectedItem.Value;
-				ferUpdate.Row["validfromdate"] = MakeDate(itm,"lblDayStart","lblMonthStart","lblYearStart");
+				oUpdater.Row["adpos_id"] = ((DropDownList)itm.FindControl("lbEditAdPosition")).SelectedItem.Value;
+				oUpdater.Row["validfromdate"] = MakeDate(itm,"lblDayStart","lblMonthStart","lblYearStart");
 				// Only new HTML banners force maxclicks to 0. On edit the textbox value is saved even
 				// for HTML banners, with an empty box stored as 0.
-				if(ferUpdate.IsNewRecord)
+				if(oUpdater.IsNewRecord)
 				{
 					if(IsHtml()==true)
 					{
-						ferUpdate.Row["maxclicks"] = 0;
-						ferUpdate.Row["ishtml"]=true;
+						oUpdater.Row["maxclicks"] = 0;
+						oUpdater.Row["ishtml"]=true;
 					}
 					else
 					{
-						ferUpdate.Row["ishtml"]=false;
-						ferUpdate.Row["maxclicks"] = ((TextBox)itm.FindControl("txtEditMaxClicks")).Text;
+						oUpdater.Row["ishtml"]=false;
+						oUpdater.Row["maxclicks"] = ((TextBox)itm.FindControl("txtEditMaxClicks")).Text;
 					}
 				}
 				else
 				{
 					if(((TextBox)itm.FindControl("txtEditMaxClicks")).Text=="")
 					{
-						ferUpdate.Row["maxclicks"] = 0;
+						oUpdater.Row["maxclicks"] = 0;
 					}
 					else
 					{
-						ferUpdate.Row["maxclicks"] = ((TextBox)itm.FindControl("txtEditMaxClicks")).Text;
+						oUpdater.Row["maxclicks"] = ((TextBox)itm.FindControl("txtEditMaxClicks")).Text;
 					}
 				}
 			
 				if(IsHtml()==true)
 				{
-					ferUpdate.Row["htmlcode"] = ((TextBox)itm.FindControl("txtEditHTMLCode")).Text;
+					oUpdater.Row["htmlcode"] = ((TextBox)itm.FindControl("txtEditHTMLCode")).Text;
 					// Click tracking counts as possible only when the HTML holds the <ADM_CLICKURL
 					// marker, at any position.
-					int npos = ferUpdate.Row["htmlcode"].ToString().IndexOf("<ADM_CLICKURL");
-					ferUpdate.Row["cantrackclicks"]=(npos>=0);
+					int npos = oUpdater.Row["htmlcode"].ToString().IndexOf("<ADM_CLICKURL");
+					oUpdater.Row["cantrackclicks"]=(npos>=0);
 				}
 				else
 				{
-					ferUpdate.Row["htmlcode"] = " ";
-					ferUpdate.Row["cantrackclicks"]=true;
+					oUpdater.Row["htmlcode"] = " ";
+					oUpdater.Row["cantrackclicks"]=true;
 				}
-				ferUpdate.Row["maximpressions"] = ((TextBox)itm.FindControl("txtEditMaxImpressions")).Text;
-				ferUpdate.Row["validtodate"] = MakeDate(itm,"lblDayEnd","lblMonthEnd","lblYearEnd");
-				ferUpdate.Row["advid"] = ((DropDownList)itm.FindControl("lblAdvertiser")).SelectedItem.Value;
+				oUpdater.Row["maximpressions"] = ((TextBox)itm.FindControl("txtEditMaxImpressions")).Text;
+				oUpdater.Row["validtodate"] = MakeDate(itm,"lblDayEnd","lblMonthEnd","lblYearEnd");
+				oUpdater.Row["advid"] = ((DropDownList)itm.FindControl("lblAdvertiser")).SelectedItem.Value;
 
 				// save changes
 
-				string nBannerId=iRow.ToString();
+				string sBannerId=iRow.ToString();
 				// if new record fetch the new id
-				if(ferUpdate.IsNewRecord)
+				if(oUpdater.IsNewRecord)
 				{
 					// A new record has no key until it is saved, so the generated id is fetched here
 					// and used for the a_banzone rows below.
-					ferUpdate.SaveAndRetrieveID("bannerid");
-					nBannerId = ferUpdate.NewID.ToString();
+					oUpdater.SaveAndRetrieveID("bannerid");
+					sBannerId = oUpdater.NewID.ToString();
 				}
 				else
 				{
 					// else do a normal save
-					ferUpdate.Save();
+					oUpdater.Save();
 				}
 
 				// delete all old entries for the banner id 
-				MentorDBExecutor.RunCommand(oConnection,"delete from a_banzone where bannerid=" + nBannerId);
+				MentorDBExecutor.RunCommand(oConnection,"delete from a_banzone where bannerid=" + sBannerId);
 				// fetch zones from form
 				ListBox lb = (ListBox)itm.FindControl("lbEditZones");
 
@@ -848,7 +848,7 @@ namespace AdMentorNET
 					// put new entries for the banner id in
 					if(lb.Items[j].Selected)
 					{
-						sSQL = "insert into a_banzone(bannerid,zoneid) values( " + nBannerId + "," + Convert.ToInt64(lb.Items[j].Value).ToString()  + ")";
+						sSQL = "insert into a_banzone(bannerid,zoneid) values( " + sBannerId + "," + Convert.ToInt64(lb.Items[j].Value).ToString()  + ")";
 						MentorDBExecutor.RunCommand(oConnection,sSQL);
 					}
 				}

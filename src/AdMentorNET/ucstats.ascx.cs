@@ -57,8 +57,8 @@ namespace AdMentorNET
 			GetMonths();
 			for (int i=0;i<12;i++)
 			{
-				string strHej = (string)m_MonthArray[i];
-				if (strHej == strName)
+				string strMonth = (string)m_MonthArray[i];
+				if (strMonth == strName)
 				{				
 					return i;
 				}				
@@ -245,7 +245,7 @@ namespace AdMentorNET
 		/// Returns the row position of the ad position with this id, or 0 when none matches. A miss
 		/// and a match on the first row cannot be told apart.
 		/// </summary>
-		public int GetSelectedAdpos(string nId)
+		public int GetSelectedAdpos(string strId)
 		{
 			if (m_dtAdpositions == null)
 			{
@@ -254,7 +254,7 @@ namespace AdMentorNET
 			int i =0;
 			foreach (System.Data.DataRow oDr in m_dtAdpositions.Rows )
 			{
-				if (oDr["adposid"].ToString() == nId.ToString() )
+				if (oDr["adposid"].ToString() == strId )
 				{
 					return i;
 				}
@@ -266,7 +266,7 @@ namespace AdMentorNET
 		/// <summary>
 		/// Same lookup against advertisers by fldauto. It also returns 0 for no match.
 		/// </summary>
-		public int GetSelectedAdvertiser(string nId)
+		public int GetSelectedAdvertiser(string strId)
 		{
 			if (m_dtAdvertisers == null)
 			{
@@ -275,7 +275,7 @@ namespace AdMentorNET
 			int i =0;
 			foreach (System.Data.DataRow oDr in m_dtAdvertisers.Rows )
 			{
-				if (oDr["fldauto"].ToString() == nId.ToString() )
+				if (oDr["fldauto"].ToString() == strId )
 				{
 					return i;
 				}
@@ -317,8 +317,8 @@ namespace AdMentorNET
 			{
 				strDat = DateTime.Now.ToString("yyyy-MM-dd");		
 			}
-			int strDay = System.Convert.ToInt32(strDat.Substring(8,2));			
-			return strDay-1;								
+			int nDay = System.Convert.ToInt32(strDat.Substring(8,2));			
+			return nDay-1;								
 		}
 
 		public int Cal_GetMonth (string strDat)
@@ -328,8 +328,8 @@ namespace AdMentorNET
 			{
 				strDat = DateTime.Now.ToString("yyyy-MM-dd");		
 			}
-			int strMonth = System.Convert.ToInt32(strDat.Substring(5,2));			
-			return strMonth-1;								
+			int nMonth = System.Convert.ToInt32(strDat.Substring(5,2));			
+			return nMonth-1;								
 		}
 
 		public System.Collections.ICollection Cal_GetMonths()

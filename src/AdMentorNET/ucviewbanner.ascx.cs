@@ -45,7 +45,7 @@ namespace AdMentorNET
             lblRedirUrl.Text = dr["redirurl"].ToString();
             lblRedirUrl.NavigateUrl = dr["redirurl"].ToString();
 			
-			bool fIsHuge = AdMentorDatabase.DBFieldToBool(dr["ishtml"]);
+			bool fIsHtml = AdMentorDatabase.DBFieldToBool(dr["ishtml"]);
 			bool fCanTrack = AdMentorDatabase.DBFieldToBool(dr["cantrackclicks"]);
 			
 			if (!fCanTrack)
@@ -53,7 +53,7 @@ namespace AdMentorNET
 			
 			
 			string sIsHtmlSt = "FALSE";
-			if (fIsHuge)
+			if (fIsHtml)
 				sIsHtmlSt = "TRUE";
 
 			
@@ -66,8 +66,8 @@ namespace AdMentorNET
 				nDiff = 1;
 
 			long lCount = Convert.ToInt64(dr["showcount"]);
-			double dficsi = Convert.ToDouble(lCount)/Convert.ToDouble(nDiff);
-			lblExpPerDay.Text = dficsi.ToString("F");
+			double dExpPerDay = Convert.ToDouble(lCount)/Convert.ToDouble(nDiff);
+			lblExpPerDay.Text = dExpPerDay.ToString("F");
 
 
 		
@@ -99,8 +99,8 @@ namespace AdMentorNET
                 sBaseHTML = sBaseHTML + Server.HtmlEncode(sBaseURL) + "/admentorserve.aspx?type=click&bannerid=" + dr["bbannerid"];
 
 				
-				string sDistFrom = Server.UrlEncode(Request["HTTP_REFERER"]);
-                sBaseHTML = sBaseHTML + "&frompage=" + sDistFrom;
+				string sFromPage = Server.UrlEncode(Request["HTTP_REFERER"]);
+                sBaseHTML = sBaseHTML + "&frompage=" + sFromPage;
 				
 				
 				sBaseHTML += "\"";
