@@ -167,11 +167,9 @@ namespace AdMentorNET
 					int nHigh = tks.GetUpperBound(0);
 					if (nHigh == 2)
 					{
-						string s1 = tks.GetValue(1).ToString();
-						string s2 =tks.GetValue(2).ToString();
 						int n1 = Convert.ToInt32(tks.GetValue(1));
 						int n2 = Convert.ToInt32(tks.GetValue(2));
-						nRes = Convert.ToInt32(rnd.Next(n2-1)) + n1;
+						nRes = rnd.Next(n2-1) + n1;
 					}
 					strRetTxt = strBeforePos + nRes.ToString() + strAfterPos;
 				}
@@ -351,7 +349,7 @@ namespace AdMentorNET
 				return null;
 			}
 			
-			int nRes = Convert.ToInt32(prnd.Next(1, nTotWeight + 1));	
+			int nRes = prnd.Next(1, nTotWeight + 1);	
 
 			foreach (DataRow dr in dt.Rows)
 			{

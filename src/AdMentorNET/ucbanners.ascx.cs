@@ -881,8 +881,6 @@ namespace AdMentorNET
 				Cal_GetMonths();
 			}
 
-			ListItem li = ((DropDownList)itm.FindControl(sMonth)).SelectedItem;
-
 			string sDayValue = ((DropDownList)itm.FindControl(sDay)).SelectedItem.Text; 
 			string sMonthValue = ((DropDownList)itm.FindControl(sMonth)).SelectedItem.Value; 
 			// convert month to int value

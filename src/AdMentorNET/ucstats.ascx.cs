@@ -714,9 +714,8 @@ namespace AdMentorNET
 			{
 				Cal_GetMonths();
 			}
-			var strMonth = ((DropDownList) e.FindControl(sMonth)).SelectedItem;
-			var strDay = ((DropDownList) e.FindControl(sDay)).SelectedItem.Text;
-			var strSelMonth = ((DropDownList) e.FindControl(sMonth)).SelectedItem.Value;
+			string strDay = ((DropDownList) e.FindControl(sDay)).SelectedItem.Text;
+			string strSelMonth = ((DropDownList) e.FindControl(sMonth)).SelectedItem.Value;
 			int i;
 			for (i=0;i<12;i++)
 			{				
@@ -726,7 +725,7 @@ namespace AdMentorNET
 				}
 			}
 					
-			var strYear = ((DropDownList) e.FindControl(sYear)).SelectedItem.Text;
+			string strYear = ((DropDownList) e.FindControl(sYear)).SelectedItem.Text;
 
 			if (strSelMonth.Length == 1)
 			{

@@ -51,7 +51,6 @@ namespace AdMentorNET
 
 			// The MentorGridExt constructor is kept for its side effect of wiring the grid to the
 			// "a_users" table, keyed by fldAuto, with this handler.
-			AdMentorDatabase oA = new AdMentorDatabase();
 			MentorGridExt pGrid = new MentorGridExt( oDataGrid , new user_MentorGridHandler(), "a_users" , "fldAuto", "Full name" , "user", "" , "", true , true ); 
 		}
 		

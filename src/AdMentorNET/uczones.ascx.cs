@@ -94,7 +94,7 @@ namespace AdMentorNET
 		
 		public static long GetBannerCount(string strActive,int nFldAuto)
 		{
-			long lZoneId = Convert.ToInt32(nFldAuto);
+			long lZoneId = nFldAuto;
 			long lReturn =  0;
 			if (strActive == "active")
 			{

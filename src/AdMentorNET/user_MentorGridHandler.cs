@@ -80,15 +80,14 @@ namespace AdMentorNET
 		/// </summary>
 		public static long GetBannerCount(string strActive, int nFldAuto)
 		{
-			long nId = System.Convert.ToInt32( nFldAuto);
 			long nVal = 0;
 			if (strActive == "active")
 			{
-				nVal = AdMentorDatabase.GetBannerCountForAdvertiser(null, nId, true, false);
+				nVal = AdMentorDatabase.GetBannerCountForAdvertiser(null, nFldAuto, true, false);
 			}
 			else
 			{
-				nVal = AdMentorDatabase.GetBannerCountForAdvertiser(null, nId, false, true);
+				nVal = AdMentorDatabase.GetBannerCountForAdvertiser(null, nFldAuto, false, true);
 			}
 			return nVal;
 		}
